@@ -6,6 +6,16 @@ using System.Globalization;
 
 namespace CPSim
 {
+	/// <summary>
+	/// A simulated target: the common target surface plus task selection and string access.
+	/// </summary>
+	public interface ICPSim_Target : ICPTarget
+	{
+		void SelectTask(int task);
+		string GetDataString(ushort addr);
+		void SetDataString(ushort addr, string val);
+	}
+
 	public static class ICPSim_TargetExtension
 	{
 		/// <summary>
@@ -93,6 +103,10 @@ namespace CPSim
 			temp.NumberDecimalDigits = 6;
 			try
 			{
+				// The variable's task is selected first, as SetData does, so the read comes from
+				// that task's memory.
+				if (v.Task != null)
+					vmtarget.SelectTask(v.Task.ID);
 				switch ((CPTypes)v.Type)
 				{
 					case CPTypes.BOOL:

@@ -5,7 +5,35 @@ using ProcDCP;
 
 namespace CPSim
 {
-    public class VariableArray : ProcDCP.Variable
+    public class Variable
+    {
+        public string Name { get; set; }
+        public string TypeName { get; set; }
+        public int Type { get; set; }
+        public Task Task { get; set; }
+        public ushort Address { get; set; }
+        public ushort ParentOffset { get; set; }
+        public string Value { get; set; }
+        public DisplayFormats DisplayFormat { get; set; }
+
+        /// <summary>
+        /// The name after its last '.', so "PRG.T10" gives "T10".
+        /// </summary>
+        public string ShortName
+        {
+            get { return Name.Substring(Name.LastIndexOf('.') + 1); }
+        }
+
+        /// <summary>
+        /// The number of elements: 0 for a plain variable.
+        /// </summary>
+        public virtual int ArraySize
+        {
+            get { return 0; }
+        }
+    }
+
+    public class VariableArray : Variable
     {
         public string BaseType { get; set; }
 
@@ -35,6 +63,19 @@ namespace CPSim
         }
 
         public List<ArrayDimensions> Dimensions = new List<ArrayDimensions>();
+
+        public override int ArraySize
+        {
+            get
+            {
+                if (Dimensions.Count == 0)
+                    return 0;
+                int count = 1;
+                foreach (var d in Dimensions)
+                    count *= d.Size;
+                return count;
+            }
+        }
     }
 
     public class VariableStructArray : VariableArray
@@ -49,14 +90,13 @@ namespace CPSim
         public int Size {
             get
             {
-                // Upper minus lower bound, so [0..9] gives 9, one less than the number of
-                // elements.
-                return UpBound - LoBound;
+                // The number of elements, so [0..9] gives 10.
+                return UpBound - LoBound + 1;
             }
         }
     }
 
-    public class VariableStruct : ProcDCP.Variable
+    public class VariableStruct : Variable
     {
 
         public int Size { get; set; }
@@ -69,7 +109,7 @@ namespace CPSim
         }
     }
 
-    public class VariableCollection : Dictionary<string, ProcDCP.Variable>
+    public class VariableCollection : Dictionary<string, Variable>
     {
         public VariableCollection()
             : base()
@@ -151,7 +191,7 @@ namespace CPSim
         {
             ContextMenuStrip strip = new ContextMenuStrip();
 
-            foreach (var format in CPTypeDisplayFormats.GetDisplayFormats(CPType.Parse(var.Type)))
+            foreach (var format in CPTypeDisplayFormats.GetDisplayFormats(CPType.Parse(var.TypeName)))
             {
                 // The item text is the enum name, which the click handler parses back into the
                 // format.
