@@ -51,15 +51,15 @@ namespace CPDev.STComp05
             {
                 char c = source[i];
                 int start = i;
-                STToken previous = tokens.Count > 0 ? tokens[tokens.Count - 1] : null;
-                // A sign at the start or after '[' or ',' belongs to the integer that follows it.
-                bool signed = (c == '-' || c == '+') && i + 1 < source.Length && char.IsDigit(source[i + 1])
-                    && (previous == null || previous.Tekst == "[" || previous.Tekst == ",");
                 if (char.IsWhiteSpace(c))
                 {
                     i++;
                     continue;
                 }
+                STToken previous = tokens.Count > 0 ? tokens[tokens.Count - 1] : null;
+                // A sign at the start or after '[' or ',' belongs to the integer that follows it.
+                bool signed = (c == '-' || c == '+') && i + 1 < source.Length && char.IsDigit(source[i + 1])
+                    && (previous == null || previous.Tekst == "[" || previous.Tekst == ",");
                 if (char.IsLetter(c) || c == '_')
                 {
                     while (i < source.Length && (char.IsLetterOrDigit(source[i]) || source[i] == '_'))
