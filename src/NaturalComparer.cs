@@ -44,7 +44,8 @@ namespace CPSim
 			}
 			for (int i = 0; i < x1.Length && i < y1.Length; i++)
 			{
-				if (x1[i] != y1[i])
+				// Parts such as "01" and "1" compare equal, so a later part decides.
+				if (x1[i] != y1[i] && PartCompare(x1[i], y1[i]) != 0)
 					return ((descending)?-1:1) * PartCompare(x1[i], y1[i]);
 			}
 			// With all shared parts equal, the name with more parts sorts first in ascending

@@ -30,6 +30,7 @@ public class ResolverTests
     [InlineData("pumps[2].speed", 0x48 + 6 + 2)]
     [InlineData("line.main.speed", 0x60 + 2)]
     [InlineData("line.levels[3]", 0x60 + 6 + 6)]
+    [InlineData("grid[count,2]", 0x10 + 4)]
     public void GetExpressionAddress(string expression, int address)
     {
         Assert.Equal((uint)address, resolver.GetExpressionAddress(expression));
@@ -56,6 +57,7 @@ public class ResolverTests
     [InlineData("grid[1,2]", "INT")]
     [InlineData("pumps[3]", "PUMP_T")]
     [InlineData("pumps[3].speed", "REAL")]
+    [InlineData("temps[count]", "REAL")]
     [InlineData("line", "LINE_T")]
     [InlineData("nope", "")]
     public void GetExpressionType(string expression, string type)

@@ -207,12 +207,17 @@ namespace CPSim.Classes
 
                 foreach (ExpressionNode innerNode in node.Nodes)
                 {
-                    // A non-constant child, such as the array name or a variable used as an index,
-                    // is resolved by recursion and can reset parentVariable.
+                    // A non-constant child is resolved by recursion. The array operand resolves
+                    // into data; a variable used as an index is only checked in its own search
+                    // data, so it leaves parentVariable and the address alone, and takes its
+                    // dimension slot.
                     if (innerNode.Data.Typ != STTokenType.IntConstant)
                     {
-                        KeyValuePair<bool, string> result = SearchExpressionTree(innerNode, variableCheck, data);
+                        bool isIndex = innerNode != node.FirstChildNode;
+                        KeyValuePair<bool, string> result = SearchExpressionTree(innerNode, variableCheck, isIndex ? new SearchData() : data);
                         success &= result.Key;
+                        if (isIndex)
+                            dimension++;
                     }
                     else
                     {
@@ -286,8 +291,6 @@ namespace CPSim.Classes
                             }
                         }
 
-                        // Dimension advances only for constant indices, so a variable index does
-                        // not consume a dimension slot.
                         dimension++;
                     }
                 }
