@@ -45,8 +45,9 @@ namespace CPSim
 			for (int i = 0; i < x1.Length && i < y1.Length; i++)
 			{
 				// Parts such as "01" and "1" compare equal, so a later part decides.
-				if (x1[i] != y1[i] && PartCompare(x1[i], y1[i]) != 0)
-					return ((descending)?-1:1) * PartCompare(x1[i], y1[i]);
+				int part = (x1[i] != y1[i]) ? PartCompare(x1[i], y1[i]) : 0;
+				if (part != 0)
+					return ((descending)?-1:1) * part;
 			}
 			// With all shared parts equal, the name with more parts sorts first in ascending
 			// order.
