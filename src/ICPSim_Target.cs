@@ -99,8 +99,8 @@ namespace CPSim
 			// A fresh NumberFormatInfo is culture-invariant, so REAL text uses "." as decimal
 			// separator. NumberDecimalDigits has no effect on the default "G" format used by
 			// ToString.
-			NumberFormatInfo temp = new NumberFormatInfo();
-			temp.NumberDecimalDigits = 6;
+			NumberFormatInfo realFormat = new NumberFormatInfo();
+			realFormat.NumberDecimalDigits = 6;
 			try
 			{
 				// The variable's task is selected first, as SetData does, so the read comes from
@@ -127,8 +127,7 @@ namespace CPSim
 						v.Value = vmtarget.GetDataWord(v.Address).ToString();
 						break;
 					case CPTypes.INT:
-						Int16 iSval = (Int16)vmtarget.GetDataWord(v.Address);
-						v.Value = iSval.ToString();
+						v.Value = ((Int16)vmtarget.GetDataWord(v.Address)).ToString();
 						break;
 					case CPTypes.UDINT:
 					case CPTypes.TIME_OF_DAY:
@@ -150,7 +149,7 @@ namespace CPSim
 						v.Value = ((Int64)vmtarget.GetDataLWord(v.Address)).ToString();
 						break;
 					case CPTypes.REAL:
-						v.Value = vmtarget.GetDataReal(v.Address).ToString(temp);
+						v.Value = vmtarget.GetDataReal(v.Address).ToString(realFormat);
 						break;
 					case CPTypes.LREAL:
 						v.Value = vmtarget.GetDataLReal(v.Address).ToString(NumberFormatInfo.InvariantInfo);
@@ -175,8 +174,8 @@ namespace CPSim
 		/// </summary>
 		public static bool GetData(ICPSim_Target vmtarget, ProcDCP.Variable v)
 		{
-			NumberFormatInfo temp = new NumberFormatInfo();
-			temp.NumberDecimalDigits = 6;
+			NumberFormatInfo realFormat = new NumberFormatInfo();
+			realFormat.NumberDecimalDigits = 6;
 			try
 			{
 				// Variables flagged as strings are read as strings before their type text is
@@ -187,9 +186,7 @@ namespace CPSim
 					return true;
 				}
 
-				var _type = CPType.Parse(v.Type);
-
-				switch ((CPTypes)_type)
+				switch (CPType.Parse(v.Type))
 				{
 					case CPTypes.BOOL:
 					case CPTypes.BYTE:
@@ -207,8 +204,7 @@ namespace CPSim
 						v.Value = vmtarget.GetDataWord(v.Address).ToString();
 						break;
 					case CPTypes.INT:
-						Int16 iSval = (Int16)vmtarget.GetDataWord(v.Address);
-						v.Value = iSval.ToString();
+						v.Value = ((Int16)vmtarget.GetDataWord(v.Address)).ToString();
 						break;
 					case CPTypes.UDINT:
 					case CPTypes.TIME_OF_DAY:
@@ -230,7 +226,7 @@ namespace CPSim
 						v.Value = ((Int64)vmtarget.GetDataLWord(v.Address)).ToString();
 						break;
 					case CPTypes.REAL:
-						v.Value = vmtarget.GetDataReal(v.Address).ToString(temp);
+						v.Value = vmtarget.GetDataReal(v.Address).ToString(realFormat);
 						break;
 					case CPTypes.LREAL:
 						v.Value = vmtarget.GetDataLReal(v.Address).ToString(NumberFormatInfo.InvariantInfo);
