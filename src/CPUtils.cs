@@ -51,8 +51,7 @@ namespace CPSim
 			if (data.Length == 2)
 			{
 				// Should be a X,Y pair
-				var p = new Point(Int32.Parse(data[0]), Int32.Parse(data[1]));
-				return p;
+				return new Point(Int32.Parse(data[0]), Int32.Parse(data[1]));
 			}
 			return new Point();
 		}
@@ -115,8 +114,7 @@ namespace CPSim
 			string[] relativeParts = new string[relativePath.Count];
 			relativePath.CopyTo(relativeParts, 0);
 
-			string newPath = String.Join(Path.DirectorySeparatorChar.ToString(), relativeParts);
-			return newPath;
+			return String.Join(Path.DirectorySeparatorChar.ToString(), relativeParts);
 		}
 		#endregion
 	}

@@ -205,13 +205,12 @@ namespace CPSim
                 strip.Items.Add(item);
             }
 
-            strip.ItemClicked += (obj, fmt) => {
+            strip.ItemClicked += (sender, args) => {
                 try
                 {
-                    var v = var.DisplayFormat;
                     // The variable captured when the menu was built is the one changed, not any
                     // later selection.
-                    var.DisplayFormat = (DisplayFormats)Enum.Parse(typeof(DisplayFormats), fmt.ClickedItem.Text);
+                    var.DisplayFormat = (DisplayFormats)Enum.Parse(typeof(DisplayFormats), args.ClickedItem.Text);
                 }
                 catch
                 {

@@ -111,8 +111,7 @@ namespace CPSim.Classes
                                 break;
 
                             case "struct type":
-                                VariableStruct structVariable = GetStructType(variableNode.OwnerDocument, variableType);
-                                variable = structVariable;
+                                variable = GetStructType(variableNode.OwnerDocument, variableType);
                                 break;
                         }
                     }
