@@ -2,14 +2,6 @@ using System.Xml;
 using System.Xml.XPath;
 using VMClass;
 
-
-
-
-
-
-
-
-
 namespace CPSim
 {
     /// <summary>
@@ -64,7 +56,7 @@ namespace CPSim
         /// SaveState writes through XmlWriter and RestoreState reads through XPathNavigator, so the
         /// two must agree on one XML layout.
         /// </summary>
-        bool SaveState(XmlWriter refers);
+        bool SaveState(XmlWriter writer);
         bool RestoreState(XPathNavigator node);
         bool GetCapability(string cap);
     }

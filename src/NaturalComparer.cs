@@ -29,36 +29,36 @@ namespace CPSim
 			var y = v2.ShortName;
 			if (x == y)
 				return 0;
-			string[] x1, y1;
-			if (!table.TryGetValue(x, out x1))
+			string[] xParts, yParts;
+			if (!table.TryGetValue(x, out xParts))
 			{
 				// The capturing group keeps digit runs in the result, so "T10a" splits to "T",
 				// "10", "a". Spaces are removed first, so "A 1" and "A1" split alike.
-				x1 = Regex.Split(x.Replace(" ", ""), "([0-9]+)");
-				table.Add(x, x1);
+				xParts = Regex.Split(x.Replace(" ", ""), "([0-9]+)");
+				table.Add(x, xParts);
 			}
-			if (!table.TryGetValue(y, out y1))
+			if (!table.TryGetValue(y, out yParts))
 			{
-				y1 = Regex.Split(y.Replace(" ", ""), "([0-9]+)");
-				table.Add(y, y1);
+				yParts = Regex.Split(y.Replace(" ", ""), "([0-9]+)");
+				table.Add(y, yParts);
 			}
-			for (int i = 0; i < x1.Length && i < y1.Length; i++)
+			for (int i = 0; i < xParts.Length && i < yParts.Length; i++)
 			{
 				// Parts such as "01" and "1" compare equal, so a later part decides.
-				int part = (x1[i] != y1[i]) ? PartCompare(x1[i], y1[i]) : 0;
+				int part = (xParts[i] != yParts[i]) ? PartCompare(xParts[i], yParts[i]) : 0;
 				if (part != 0)
 					return ((descending)?-1:1) * part;
 			}
 			// With all shared parts equal, the name with more parts sorts first in ascending
 			// order.
-			if (y1.Length > x1.Length)
+			if (yParts.Length > xParts.Length)
 			{
 				if (!descending)
 					return 1;
 				else
 					return -1;
 			}
-			else if (x1.Length > y1.Length)
+			else if (xParts.Length > yParts.Length)
 			{
 				if (!descending)
 					return -1;

@@ -109,7 +109,7 @@ namespace VMClass
         public int Pause(bool bPause) { return 0; }
         public bool IsOnLine() { return true; }
         public void Configure() { }
-        public bool SaveState(XmlWriter refers) { return false; }
+        public bool SaveState(XmlWriter writer) { return false; }
         public bool RestoreState(XPathNavigator node) { return false; }
         public bool GetCapability(string cap) { return false; }
     }
