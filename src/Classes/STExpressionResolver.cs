@@ -22,29 +22,28 @@ namespace CPSim.Classes
         private class SearchData
         {
             public Variable parentVariable;
-            public uint usAddress;
+            public uint baseAddress;
             /// <summary>
             /// The address is split into the base of the first resolved variable plus the summed
             /// index and member offsets.
             /// </summary>
-            public uint iTotalOffset;
+            public uint totalOffset;
 
             public SearchData()
             {
                 parentVariable = null;
-                usAddress = 0;
-                iTotalOffset = 0;
+                baseAddress = 0;
+                totalOffset = 0;
             }
 
             public uint AbsoluteAddress
             {
-                get { return usAddress + iTotalOffset; }
+                get { return baseAddress + totalOffset; }
             }
         }
 
         private STExpressionResolver()
         {
-            // The 6 selects the integer format, as the trailing note on this line says.
             tkn = new STTokenizer(6); //6xintFormat
             parser = new STParser();
             parserArg = parser.GetDefaultParserArgumentsInstance();
@@ -163,9 +162,7 @@ namespace CPSim.Classes
                             {
                                 data = new SearchData();
 
-                                bool success = SearchExpressionTree(tree, FindVariableByName, data).Key;
-
-                                if (success)
+                                if (SearchExpressionTree(tree, FindVariableByName, data).Key)
                                 {
                                     return data;
                                 }
@@ -184,8 +181,7 @@ namespace CPSim.Classes
 
         private Variable FindVariableByName(string nameToCheck)
         {
-            Variable variable = projectVariables.Find(v => v.Name.Equals(nameToCheck, StringComparison.InvariantCultureIgnoreCase));
-            return variable;
+            return projectVariables.Find(v => v.Name.Equals(nameToCheck, StringComparison.InvariantCultureIgnoreCase));
         }
 
         /// <summary>
@@ -226,15 +222,15 @@ namespace CPSim.Classes
                             //get dimension offset
                             VariableArray variableArray = data.parentVariable as VariableArray;
 
-                            int uiOffset;
-                            if (int.TryParse(innerNode.Data.Tekst, out uiOffset))
+                            int offset;
+                            if (int.TryParse(innerNode.Data.Tekst, out offset))
                             {
                                 // Bounds are checked against the declared range before rebasing.
                                 // For an index 5 with LoBound 3, the element slot is 2.
-                                if (variableArray.Dimensions[dimension].LoBound <= uiOffset
-                                    && variableArray.Dimensions[dimension].UpBound >= uiOffset)
+                                if (variableArray.Dimensions[dimension].LoBound <= offset
+                                    && variableArray.Dimensions[dimension].UpBound >= offset)
                                 {
-                                    uiOffset -= variableArray.Dimensions[dimension].LoBound;
+                                    offset -= variableArray.Dimensions[dimension].LoBound;
 
                                     int iBaseTypeSize = 0;
 
@@ -254,7 +250,7 @@ namespace CPSim.Classes
                                         // An elementary base type is sized through the parser's
                                         // global type table, and it must already be allocated to
                                         // have a size.
-                                        STAbstractType iecBaseType = parserArg.GlobalRoot.QueryGlobalNameType(variableArray.BaseType, out int objIdx, new STTypeCat[0]) as STAbstractType;
+                                        STAbstractType iecBaseType = parserArg.GlobalRoot.QueryGlobalNameType(variableArray.BaseType, out _, new STTypeCat[0]) as STAbstractType;
                                         if (iecBaseType == null)
                                         {
                                             throw new Exception(string.Format("Cannot resolve base type: {0} of {1}", variableArray.BaseType, variableArray.Type));
@@ -279,10 +275,10 @@ namespace CPSim.Classes
                                         nested_multiplier *= variableArray.Dimensions[i].Size;
                                     }
 
-                                    uiOffset *= nested_multiplier;
-                                    uiOffset *= iBaseTypeSize;
+                                    offset *= nested_multiplier;
+                                    offset *= iBaseTypeSize;
 
-                                    data.iTotalOffset += (uint)uiOffset;
+                                    data.totalOffset += (uint)offset;
                                 }
                                 else
                                 {
@@ -312,7 +308,7 @@ namespace CPSim.Classes
                     }
 
                     data.parentVariable = firstVariable;
-                    data.usAddress = firstVariable.Address;
+                    data.baseAddress = firstVariable.Address;
 
                     if (firstVariable is VariableStruct)
                     {
@@ -323,7 +319,7 @@ namespace CPSim.Classes
                             if (memberVariable != null)
                             {
                                 data.parentVariable = memberVariable;
-                                data.iTotalOffset += memberVariable.ParentOffset;
+                                data.totalOffset += memberVariable.ParentOffset;
                                 return new KeyValuePair<bool, string>(true, node.FirstChildNode.Data.Tekst);
                             }
                         }
@@ -352,7 +348,7 @@ namespace CPSim.Classes
                             if (structMemberVariable != null)
                             {
                                 data.parentVariable = structMemberVariable;
-                                data.iTotalOffset += structMemberVariable.ParentOffset;
+                                data.totalOffset += structMemberVariable.ParentOffset;
                                 return new KeyValuePair<bool, string>(true, node.LastChildNode.Data.Tekst);
                             }
                         }
@@ -367,7 +363,7 @@ namespace CPSim.Classes
                                 if (memberVariable.Name.Equals(node.LastChildNode.Data.Tekst, StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     data.parentVariable = memberVariable;
-                                    data.iTotalOffset += memberVariable.ParentOffset;
+                                    data.totalOffset += memberVariable.ParentOffset;
                                     return new KeyValuePair<bool, string>(true, node.LastChildNode.Data.Tekst);
                                 }
                             }
@@ -384,7 +380,7 @@ namespace CPSim.Classes
                 if (variable != null)
                 {
                     data.parentVariable = variable;
-                    data.usAddress = variable.Address;
+                    data.baseAddress = variable.Address;
                     return new KeyValuePair<bool, string>(true, node.Data.Tekst);
                 }
                 else
@@ -398,13 +394,13 @@ namespace CPSim.Classes
                 {
                     VariableArray variableArray = data.parentVariable as VariableArray;
 
-                    int uiOffset;
-                    if (int.TryParse(node.Data.Tekst, out uiOffset))
+                    int offset;
+                    if (int.TryParse(node.Data.Tekst, out offset))
                     {
-                        if (variableArray.Dimensions[0].LoBound <= uiOffset
-                            && variableArray.Dimensions[0].UpBound >= uiOffset)
+                        if (variableArray.Dimensions[0].LoBound <= offset
+                            && variableArray.Dimensions[0].UpBound >= offset)
                         {
-                            uiOffset -= variableArray.Dimensions[0].LoBound;
+                            offset -= variableArray.Dimensions[0].LoBound;
 
                             int iBaseTypeSize = 0;
 
@@ -423,7 +419,7 @@ namespace CPSim.Classes
                             }
                             else
                             {
-                                STAbstractType iecBaseType = parserArg.GlobalRoot.QueryGlobalNameType(variableArray.BaseType, out int objIdx, new STTypeCat[0]) as STAbstractType;
+                                STAbstractType iecBaseType = parserArg.GlobalRoot.QueryGlobalNameType(variableArray.BaseType, out _, new STTypeCat[0]) as STAbstractType;
                                 if (iecBaseType == null)
                                 {
                                     throw new Exception(string.Format("Cannot resolve base type: {0} of {1}", variableArray.BaseType, variableArray.Type));
@@ -440,8 +436,8 @@ namespace CPSim.Classes
                             }
 
 
-                            uiOffset *= iBaseTypeSize;
-                            data.iTotalOffset += (uint)uiOffset;
+                            offset *= iBaseTypeSize;
+                            data.totalOffset += (uint)offset;
 
                             return new KeyValuePair<bool, string>(true, node.Data.Tekst);
                         }
